@@ -244,6 +244,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
         {
             Timer_Power_DoubleSpeed -= Time.deltaTime;
             PU.PowerUp_Speed.fillAmount = Timer_Power_DoubleSpeed / 5;
+            cc._boostInput = 2;
 
             if (Timer_Power_DoubleSpeed <= 0)
             {
@@ -251,8 +252,6 @@ public class TCS_PlayerHandler : MonoBehaviour {
                 Timer_Power_DoubleSpeed = 5;
                 Power_DoubleSpeed = false;
             }
-
-            cc._boostInput = 2;
 
             // NoS rises by 2 per frame while double speed is active and is capped at 100.
             cc.NoS += 2;
@@ -265,6 +264,16 @@ public class TCS_PlayerHandler : MonoBehaviour {
     }
 
     void EnergyConsumption() {
+
+        // Energy falls by energyConsumption per second of play. Reaching zero ends the round once,
+        // because GameOver stops the game and Update stops calling this.
+        totalEnergy -= energyConsumption * Time.deltaTime;
+
+        if (totalEnergy <= 0) {
+            totalEnergy = 0;
+            transform.SendMessage("DisableController", SendMessageOptions.DontRequireReceiver);
+            TCS_GameplayHandler.Instance.GameOver(TCS_GameplayHandler.GameOverState.OutOfBattery);
+        }
 
     }
 

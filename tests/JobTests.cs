@@ -41,14 +41,14 @@ public class JobTests
     }
 
     /// <summary>
-    /// Drives the car at the object from 4 m before it, then stops it.
+    /// Drives the car through the object, from 5 m before it to 5 m past it.
     /// </summary>
     static void Ram(TCS_PlayerHandler player, GameObject target, float speed)
     {
         Rigidbody body = player.GetComponent<Rigidbody>();
-        player.transform.position = target.transform.position - new Vector3(0, 0, 4);
+        player.transform.position = target.transform.position - new Vector3(0, 0, 5);
         body.velocity = new Vector3(0, 0, speed);
-        Run(4f / speed + 0.1f);
+        Run(10f / speed);
         body.velocity = Vector3.zero;
     }
 
@@ -93,5 +93,57 @@ public class JobTests
         Assert.False(GameObject.FindObjectOfType<FlareLayer>().enabled);
         Assert.True(Hud.tiltInfo.activeSelf);
         Assert.Null(GameObject.Find("platform02"));
+    }
+    static PowerUp PowerUp(string tag)
+    {
+        PowerUp powerUp = GameObject.FindObjectOfType<PowerUps>().PU.Single(pu => pu.CompareTag(tag));
+        powerUp.gameObject.SetActive(true);
+        return powerUp;
+    }
+
+    [Fact]
+    public void PowerUpsShowUpAndLastFiveSeconds()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        PowerUps powerUps = GameObject.FindObjectOfType<PowerUps>();
+        RCC_CarControllerV3 car = player.GetComponent<RCC_CarControllerV3>();
+        Run(2.5f);
+        Assert.DoesNotContain(powerUps.PU, pu => pu.gameObject.activeSelf);
+        Run(1f);
+        Assert.Single(powerUps.PU, pu => pu.gameObject.activeSelf);
+
+        Ram(player, PowerUp("PU_Speed").gameObject, 10f);
+        Assert.Equal("Double speed!", Message);
+        Assert.Equal(2f, car._boostInput);
+        Assert.InRange(car.NoS, 2f, 100f);
+        Assert.InRange(powerUps.PowerUp_Speed.fillAmount, 0.5f, 0.99f);
+        Run(5f);
+        car.NoS = 0f;
+        Run(0.5f);
+        Assert.Equal((1f, 0f), (car._boostInput, car.NoS));
+
+        Ram(player, PowerUp("PU_Damage").gameObject, 10f);
+        Assert.Equal("Double damage!", Message);
+        Assert.True(player.Power_DoubleDamage);
+        Run(5f);
+        Assert.False(player.Power_DoubleDamage);
+    }
+
+    [Fact]
+    public void EnergyDrainsRefillsAndRunsOut()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        Run(1f);
+        Assert.InRange(player.totalEnergy, 97.9f, 98.1f);
+        Ram(player, GameObject.Find("Battery"), 10f);
+        Assert.InRange(player.totalEnergy, 128.9f, 129.1f); // 98, less 2 on the way, plus 33
+
+        player.totalEnergy = 0.01f;
+        Run(1f);
+        Assert.Equal(0f, player.totalEnergy);
+        Assert.Equal("Out Of Battery", Title);
+        RCC_CarControllerV3 car = player.GetComponent<RCC_CarControllerV3>();
+        Assert.False(car.engineRunning || car.canControl);
+        Assert.Equal(1, PlayerPrefs.GetInt("ratenow")); // one game over
     }
 }

@@ -146,4 +146,243 @@ public class JobTests
         Assert.False(car.engineRunning || car.canControl);
         Assert.Equal(1, PlayerPrefs.GetInt("ratenow")); // one game over
     }
+    [Fact]
+    public void CollectCoinsOnceTheGameHasStarted()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        TCS_GameplayHandler handler = TCS_GameplayHandler.Instance;
+        Coin[] coins = handler.CoinList.ToArray();
+        handler.gameStarted = false;
+        Ram(player, coins[0].gameObject, 10f);
+        Assert.True(coins[0].gameObject.activeSelf);
+        handler.gameStarted = true;
+
+        Ram(player, coins[0].gameObject, 10f);
+        Assert.Equal((25, "+25", "1/12", 11), (player.totalCoins, TCS_Viewport.Instance.pointsText.text, handler.CoinsLeftTxt.text, handler.CoinList.Count));
+        Assert.True(player.GetComponentInChildren<AudioSource>().isPlaying);
+        Ram(player, coins[1].gameObject, 10f);
+        Assert.Equal("10 Coins left!", Message);
+        foreach (Coin coin in coins.Skip(2).Take(8))
+            Ram(player, coin.gameObject, 10f);
+        Assert.Equal(2, player.ArrowPointers.Count(arrow => arrow.gameObject.activeSelf));
+        Ram(player, coins[10].gameObject, 10f);
+        Ram(player, coins[11].gameObject, 10f);
+        Run(1f);
+        Assert.Equal((2025, "12/12", "You Win"), (player.totalCoins, handler.CoinsLeftTxt.text, Title));
+    }
+
+    [Fact]
+    public void OverspeedCoinsRoundUpAndArePaidOnce()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        Rigidbody body = player.GetComponent<Rigidbody>();
+        body.velocity = new Vector3(30, 0, 0); // 108 km/h
+        Run(0.02f);
+        Assert.Equal(1, player.overSpeedCoins); // 0.2 rounded up
+        Run(0.5f);
+        Assert.Equal(6, player.overSpeedCoins); // 5.2
+        Assert.True(Hud.overSpeedBarAnimator.GetBool("BarEnabled"));
+        Assert.InRange(int.Parse(Hud.overSpeedBarText.text), 5, 6);
+
+        body.velocity = Vector3.zero;
+        Run(0.5f);
+        Assert.Equal((6, 0, "+6"), (player.totalCoins, player.overSpeedCoins, TCS_Viewport.Instance.pointsText.text));
+        Assert.False(Hud.overSpeedBarAnimator.GetBool("BarEnabled"));
+    }
+
+    [Fact]
+    public void HighwayNearMissesCrashAndPools()
+    {
+        TCS_PlayerHandler player = Play(Scenes.Highway);
+        Run(4f);
+        // A coin, near misses at combo 1 and 2, and 26 overspeed coins paid at the crash.
+        Assert.Equal(25 + 100 + 133 + 26, player.totalCoins);
+        Assert.Equal("Game Over", Title);
+        Assert.Equal(360f, TCS_TrafficPooling.Instance.trafficCars[0].transform.position.z);
+        Assert.Equal(350f, TCS_RoadPooling.Instance.roads[0].transform.position.z);
+        GameObject coin = TCS_CoinsPooling.Instance.coins[0];
+        Assert.True(coin.activeSelf && coin.transform.position.z == 330f);
+    }
+
+    [Fact]
+    public void NearMissRewardIsClampedAndComboDropsAfterTwoSeconds()
+    {
+        TCS_PlayerHandler player = Play(Scenes.Highway);
+        player.combo = 29;
+        Run(0.7f);
+        Assert.Equal("+2000", TCS_Viewport.Instance.pointsText.text); // 100 x 30 / 1.5, clamped to 20
+        player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Run(1.5f);
+        Assert.Equal(30, player.combo);
+        Run(0.6f);
+        Assert.Equal(0, player.combo);
+    }
+
+    [Fact]
+    public void RamTheArenaCarsDown()
+    {
+        TCS_PlayerHandler player = Play(Scenes.Arena);
+        GameObject[] aiCars = TCS_ArenaHandler.Instance.allAiCars.ToArray();
+        Run(0.1f);
+        Assert.Equal(2, player.ArrowPointers.Count(arrow => arrow.gameObject.activeSelf));
+
+        Ram(player, aiCars[0], 60f);
+        Assert.Equal(40, aiCars[0].GetComponent<RCC_AICarController>().CarHealth);
+        Ram(player, aiCars[0], 60f);
+        Assert.Equal((false, "Cars left: 1", "1/2"), (aiCars[0].activeSelf, Message, Hud.enemiesLeftLabel.text));
+        Assert.Equal(1, player.ArrowPointers.Count(arrow => arrow.gameObject.activeSelf));
+        Assert.Equal(2, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "Sparks"));
+        Ram(player, aiCars[1], 60f);
+        Ram(player, aiCars[1], 60f);
+        Run(1f);
+        Assert.Equal("You Win", Title);
+    }
+
+    [Fact]
+    public void SlowImpactsAreIgnoredAndDoubleDamageHitsTwice()
+    {
+        TCS_PlayerHandler player = Play(Scenes.Arena);
+        RCC_AICarController aiCar = TCS_ArenaHandler.Instance.allAiCars[0].GetComponent<RCC_AICarController>();
+        Ram(player, aiCar.gameObject, 4.9f);
+        Assert.Equal(100, aiCar.CarHealth);
+        Ram(player, PowerUp("PU_Damage").gameObject, 10f);
+        Ram(player, aiCar.gameObject, 30f);
+        Assert.Equal(40, aiCar.CarHealth);
+    }
+
+    [Fact]
+    public void DeadZoneLosesAndMagicBoxWins()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        Ram(player, GameObject.Find("DeadZone"), 10f);
+        Run(1f);
+        Assert.Equal("Game Over", Title);
+
+        player = Play(Scenes.FreeRoam);
+        Ram(player, GameObject.Find("MagicBox"), 10f);
+        Run(1f);
+        Assert.Equal((5000, "You Win"), (player.totalCoins, Title));
+    }
+
+    [Fact]
+    public void GameOverFadesShowsAnAdAndThePanelThenPauses()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        Ram(player, GameObject.Find("MagicBox"), 10f);
+        Assert.False(Hud.gameplayCanvas.activeSelf);
+        Assert.True(Hud.gameoverCanvas.activeSelf);
+        Run(1f);
+
+        Assert.True(GameObject.FindObjectOfType<ScreenFader>().FadingInDone);
+        Assert.Contains("Ads: interstitial shown", log.ToString());
+        Assert.Contains("WIN level: 0", log.ToString());
+        Assert.DoesNotContain("Rate me", log.ToString());
+        Assert.False(AdsHandler.Instance.bannerShown);
+        Assert.Equal("5000", Hud.gameoverCanvas.GetComponent<TCS_GameOverPanel>().coinsText.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("Game_FreeRoam_LevelsUnlocked"));
+        Assert.Equal((0f, true), (Time.timeScale, AudioListener.pause));
+    }
+
+    [Fact]
+    public void RatingEveryThirdGameOverAndUnlocksNeverGoDown()
+    {
+        PlayerPrefs.SetInt("Game_FreeRoam_LevelsUnlocked", 3);
+        for (int round = 1; round <= 3; round++)
+        {
+            Assert.DoesNotContain("Rate me", log.ToString());
+            Ram(Play(Scenes.FreeRoam), GameObject.Find("MagicBox"), 10f);
+            Run(1f);
+        }
+        Assert.Contains("Rate me", log.ToString());
+        Assert.Equal(0, PlayerPrefs.GetInt("ratenow"));
+        Assert.Equal(3, PlayerPrefs.GetInt("Game_FreeRoam_LevelsUnlocked"));
+    }
+
+    [Fact]
+    public void ContinueAfterTheBatteryRanOut()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        player.totalEnergy = 0.01f;
+        Run(1f);
+        TCS_GameplayHandler.Instance.ContinueToGame();
+        RCC_CarControllerV3 car = player.GetComponent<RCC_CarControllerV3>();
+        Assert.Equal((100f, true, true, true), (player.totalEnergy, car.canControl, car.engineRunning, TCS_GameplayHandler.Instance.gameStarted));
+    }
+
+    [Fact]
+    public void HudShowsEnergyNosAndPoints()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        player.GetComponent<RCC_CarControllerV3>().NoS = 50f;
+        player.totalCoins = 120;
+        Run(0.5f);
+        Assert.Equal(player.totalEnergy / 100f, Hud.totalEnergyBar.value, 2);
+        Assert.Equal((0.5f, "120"), (Hud.nosBar.value, Hud.totalPointsLabel.text));
+    }
+
+    [Fact]
+    public void OptionsMenuPausesAndRestoresTheSettings()
+    {
+        Play(Scenes.FreeRoam);
+        Hud.OptionsMenu();
+        Assert.Equal((0f, true, false, true), (Time.timeScale, AudioListener.pause, AdsHandler.Instance.bannerShown, Hud.optionsMenu.activeSelf));
+        TCS_Properties.Instance.timeScale = 0.5f;
+        Hud.OptionsMenu();
+        Assert.Equal((0.5f, false, true, false), (Time.timeScale, AudioListener.pause, AdsHandler.Instance.bannerShown, Hud.optionsMenu.activeSelf));
+    }
+
+    [Fact]
+    public void SoundTogglesAndTheStoredChoiceApplies()
+    {
+        PlayerPrefs.SetInt("PlayerVolume", 1); // 1 is muted
+        Play(Scenes.FreeRoam);
+        Assert.Equal((0f, "SoundsOff"), (AudioListener.volume, Hud.soundSprite.sprite.name));
+        Hud.EnableSound();
+        Assert.Equal((0, 1f, "SoundsOn"), (PlayerPrefs.GetInt("PlayerVolume"), AudioListener.volume, Hud.soundSprite.sprite.name));
+        Hud.EnableSound();
+        Assert.Equal((1, 0f, "SoundsOff"), (PlayerPrefs.GetInt("PlayerVolume"), AudioListener.volume, Hud.soundSprite.sprite.name));
+    }
+
+    [Fact]
+    public void ResetCarToTheSpawnPoint()
+    {
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        Rigidbody body = player.GetComponent<Rigidbody>();
+        body.velocity = new Vector3(5, 0, 5);
+        Run(0.5f);
+        Hud.ResetCar();
+        Assert.Equal((0f, 1f, 0f, 0f), (player.transform.position.x, player.transform.position.y, player.transform.position.z, body.velocity.magnitude));
+    }
+
+    [Fact]
+    public void RestartAndMainMenu()
+    {
+        Play(Scenes.Highway);
+        TCS_GameplayHandler first = TCS_GameplayHandler.Instance;
+        Hud.RestartScene();
+        Assert.Equal("Highway", SceneManager.GetActiveScene().name);
+        Assert.True(TCS_GameplayHandler.Instance && first == null);
+
+        AudioListener.pause = true;
+        Hud.MainMenu();
+        Assert.Equal((1, false), (SceneManager.GetActiveScene().buildIndex, AudioListener.pause));
+    }
+
+    [Fact]
+    public void LeavingTheSceneBanksThePoints()
+    {
+        PlayerPrefs.SetInt("PlayerCoins", 100);
+        Play(Scenes.FreeRoam).totalCoins = 250;
+        Hud.MainMenu();
+        Assert.Equal(350, PlayerPrefs.GetInt("PlayerCoins"));
+    }
+
+    [Fact]
+    public void HouseAdShowsFromTheSecondLaunch()
+    {
+        Play(Scenes.MainMenu);
+        Assert.Null(GameObject.Find("HouseAd"));
+        Play(Scenes.MainMenu);
+        Assert.NotNull(GameObject.Find("HouseAd"));
+    }
 }

@@ -57,9 +57,7 @@ namespace UnityEngine
             root.transform.position = position;
             root.transform.rotation = rotation;
             if (!Host.loading)
-                foreach (GameObject go in Host.objects.Skip(first).ToList())
-                    foreach (MonoBehaviour behaviour in go.Behaviours)
-                        if (go.activeInHierarchy) Host.Wake(behaviour);
+                Host.WakeAll(Host.objects.Skip(first).ToList());
             return copies[original];
         }
 
@@ -311,7 +309,15 @@ namespace UnityEngine
             loading = true;
             active.build();
             loading = false;
-            foreach (GameObject go in objects.ToList())
+            WakeAll(objects.ToList());
+        }
+
+        /// <summary>
+        /// Wakes, in creation order, the components of these objects that are active and not yet awake.
+        /// </summary>
+        internal static void WakeAll(List<GameObject> created)
+        {
+            foreach (GameObject go in created)
                 foreach (MonoBehaviour behaviour in go.Behaviours)
                     if (!behaviour.awoken && go.activeInHierarchy) Wake(behaviour);
         }

@@ -24,12 +24,13 @@ namespace UnityEngine
             get => parentTransform;
             set
             {
-                Vector3 worldPosition = position, worldAngles = rotation.eulerAngles;
+                Vector3 worldPosition = position;
+                Quaternion worldRotation = rotation;
                 parentTransform?.children.Remove(this);
                 parentTransform = value;
                 value?.children.Add(this);
                 position = worldPosition;
-                rotation = Quaternion.Euler(worldAngles.x, worldAngles.y, worldAngles.z);
+                rotation = worldRotation;
             }
         }
 

@@ -26,11 +26,12 @@ for (int frame = 1; frame <= 3000 && panel.titleText.text == null; frame++)
         // Fast to one coin, slow to the next, so that overspeed coins build up and are paid.
         Steer(handler.CoinList[0].transform.position, handler.CoinsCollected % 2 == 0 ? 30f : 15f);
     }
-    RCC_AICarController enemy = GameObject.FindObjectOfType<RCC_AICarController>();
-    // Rams through the car, and turns back once 8 m past it.
-    if (mode == "arenaMode" && enemy && Vector3.Distance(enemy.transform.position, car.transform.position) > 8f)
+    if (mode == "arenaMode")
     {
-        Steer(enemy.transform.position, 55f);
+        // Rams through the car, and turns back once 8 m past it.
+        RCC_AICarController enemy = GameObject.FindObjectOfType<RCC_AICarController>();
+        if (enemy && Vector3.Distance(enemy.transform.position, car.transform.position) > 8f)
+            Steer(enemy.transform.position, 55f);
     }
     Host.Frame(0.02f);
 

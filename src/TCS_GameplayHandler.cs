@@ -191,7 +191,7 @@ public class TCS_GameplayHandler : MonoBehaviour
                 TCS_CoinsPooling.Instance.playerVehicle = player.transform;
                 // VelocityChange ignores mass, so every highway vehicle gets the same push and is
                 // already moving when play starts.
-                player.GetComponent<Rigidbody>().AddRelativeForce(player.transform.forward * 100f, ForceMode.VelocityChange);
+                player.GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 100f, ForceMode.VelocityChange);
                 player.GetComponent<RCC_CarControllerV3>().highspeedsteerAngle = 15f;
                 vehicleCamera.SetPlayerCar(player.gameObject);
                 vehicleCamera.distance = 6.5f;

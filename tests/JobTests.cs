@@ -58,7 +58,10 @@ public class JobTests
     [InlineData(Scenes.Arena, "TotalArenaPlays", 1)]
     public void StartARound(int scene, string playsKey, int coins)
     {
-        TCS_PlayerHandler player = Play(scene);
+        SceneManager.LoadScene(scene);
+        TCS_GameplayHandler.Instance.spawnPoint.rotation = Quaternion.Euler(0, 90, 0);
+        Host.Frame(0.02f);
+        TCS_PlayerHandler player = GameObject.FindObjectOfType<TCS_PlayerHandler>();
         TCS_GameplayHandler handler = TCS_GameplayHandler.Instance;
         RCC_CarControllerV3 car = player.GetComponent<RCC_CarControllerV3>();
 
@@ -72,7 +75,9 @@ public class JobTests
         Assert.Equal(scene != Scenes.Arena, handler.vehicleCamera.playerCar == player.transform);
         if (scene == Scenes.Highway)
         {
-            Assert.Equal(100f, player.GetComponent<Rigidbody>().velocity.z);
+            Vector3 push = player.GetComponent<Rigidbody>().velocity;
+            Assert.Equal(100f, push.x, 2); // along the rotated spawn point
+            Assert.Equal(0f, push.z, 2);
             Assert.Equal(15f, car.highspeedsteerAngle);
             Assert.Equal((6.5f, 7.5f), (handler.vehicleCamera.distance, handler.vehicleCamera.height));
             Assert.Same(player.transform, TCS_TrafficPooling.Instance.playerVehicle);

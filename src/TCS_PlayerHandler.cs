@@ -13,6 +13,10 @@ public class TCS_PlayerHandler : MonoBehaviour {
     public float totalEnergy = 100;
     public float energyConsumption = 2f;
     public int totalCoins;
+    /// <summary>
+    /// Part of totalCoins already added to the stored total.
+    /// </summary>
+    private int bankedCoins;
 
     public int overSpeedCoins;
     /// <summary>
@@ -538,13 +542,14 @@ public class TCS_PlayerHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Adds this round's coins to the stored total. totalCoins is not cleared here, so every
-    /// disable adds the full current total.
+    /// Adds this round's coins to the stored total. Coins banked by an earlier disable are not
+    /// added again.
     /// </summary>
     void OnDisable() {
 
         int playerCoins = PlayerPrefs.GetInt("PlayerCoins");
-        PlayerPrefs.SetInt("PlayerCoins", playerCoins + totalCoins);
+        PlayerPrefs.SetInt("PlayerCoins", playerCoins + totalCoins - bankedCoins);
+        bankedCoins = totalCoins;
 
     }
 

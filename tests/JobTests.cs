@@ -377,9 +377,13 @@ public class JobTests
     public void LeavingTheSceneBanksThePoints()
     {
         PlayerPrefs.SetInt("PlayerCoins", 100);
-        Play(Scenes.FreeRoam).totalCoins = 250;
+        TCS_PlayerHandler player = Play(Scenes.FreeRoam);
+        player.totalCoins = 250;
+        player.gameObject.SetActive(false);
+        player.gameObject.SetActive(true);
+        player.totalCoins += 50;
         Hud.MainMenu();
-        Assert.Equal(350, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(400, PlayerPrefs.GetInt("PlayerCoins")); // each coin is banked once
     }
 
     [Fact]

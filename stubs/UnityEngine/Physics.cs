@@ -48,7 +48,7 @@ namespace UnityEngine
             set => localEulerAngles = value.eulerAngles - ParentAngles;
         }
 
-        public Vector3 forward => Rotate(new Vector3(0, 0, 1), rotation.eulerAngles);
+        public Vector3 forward => Rotate(Vector3.forward, rotation.eulerAngles);
         public Vector3 right => Rotate(new Vector3(1, 0, 0), rotation.eulerAngles);
 
         public Vector3 TransformPoint(Vector3 point) => position + Rotate(point, rotation.eulerAngles);

@@ -51,7 +51,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
     private float Timer_Power_DoubleSpeed;
 
     RCC_CarControllerV3 cc;
-    PowerUps PU;
+    PowerUps powerUps;
 
 
     void Awake() {
@@ -66,7 +66,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
         cc = GetComponent<RCC_CarControllerV3>();
 
         // Looked up once, and used every frame while a power-up is active.
-        PU = FindObjectOfType<PowerUps>();
+        powerUps = FindObjectOfType<PowerUps>();
 
     }
 
@@ -150,8 +150,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
                     // are cleared so the next run starts from zero and is not paid twice.
                     if (overSpeedCoins != 0) {
 
-                        totalCoins += Mathf.CeilToInt(overSpeedCoins);
-                        TCS_Viewport.Instance.ShowPoints(Mathf.CeilToInt(overSpeedCoins));
+                        totalCoins += overSpeedCoins;
+                        TCS_Viewport.Instance.ShowPoints(overSpeedCoins);
 
                         overSpeedCoins = 0;
                         overSpeedCoinsFloat = 0f;
@@ -175,8 +175,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
 
                     if (overSpeedCoins != 0) {
 
-                        totalCoins += Mathf.CeilToInt(overSpeedCoins);
-                        TCS_Viewport.Instance.ShowPoints(Mathf.CeilToInt(overSpeedCoins));
+                        totalCoins += overSpeedCoins;
+                        TCS_Viewport.Instance.ShowPoints(overSpeedCoins);
 
                         overSpeedCoins = 0;
                         overSpeedCoinsFloat = 0f;
@@ -235,7 +235,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
             Timer_Power_DoubleDamage -= Time.deltaTime;
             // Power-ups last 5 seconds, and the fill shows the remaining fraction. For example,
             // 2.5 s left gives 0.5.
-            PU.PowerUp_Damage.fillAmount = Timer_Power_DoubleDamage / 5;
+            powerUps.PowerUp_Damage.fillAmount = Timer_Power_DoubleDamage / 5;
 
             if(Timer_Power_DoubleDamage <= 0)
             {
@@ -247,7 +247,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
         if (Power_DoubleSpeed)
         {
             Timer_Power_DoubleSpeed -= Time.deltaTime;
-            PU.PowerUp_Speed.fillAmount = Timer_Power_DoubleSpeed / 5;
+            powerUps.PowerUp_Speed.fillAmount = Timer_Power_DoubleSpeed / 5;
             cc._boostInput = 2;
 
             if (Timer_Power_DoubleSpeed <= 0)
@@ -499,8 +499,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
             RCC_CreateAudioSource.NewAudioSource(gameObject, TCS_Properties.Instance.nearMissAudioClip.name, 0f, 0f, .25f, TCS_Properties.Instance.nearMissAudioClip, false, true, true);
             // Reward is 100 times combo / 1.5, clamped to 1..20 and truncated. Combo 1 gives 100,
             // combo 2 gives 133, combo 3 gives 200, and combo 30 or more gives 2000.
-            TCS_Viewport.Instance.ShowPoints((int)(100f * Mathf.Clamp((float)combo / 1.5f, 1f, 20f)));
-            totalCoins += (int)(100f * Mathf.Clamp((float)combo / 1.5f, 1f, 20f));
+            TCS_Viewport.Instance.ShowPoints((int)(100f * Mathf.Clamp(combo / 1.5f, 1f, 20f)));
+            totalCoins += (int)(100f * Mathf.Clamp(combo / 1.5f, 1f, 20f));
 
             currentTrafficCarNameLeft = null;
 
@@ -528,8 +528,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
                 maxCombo = combo;
 
             RCC_CreateAudioSource.NewAudioSource(gameObject, TCS_Properties.Instance.nearMissAudioClip.name, 0f, 0f, .25f, TCS_Properties.Instance.nearMissAudioClip, false, true, true);
-            TCS_Viewport.Instance.ShowPoints((int)(100f * Mathf.Clamp((float)combo / 1.5f, 1f, 20f)));
-            totalCoins += (int)(100f * Mathf.Clamp((float)combo / 1.5f, 1f, 20f));
+            TCS_Viewport.Instance.ShowPoints((int)(100f * Mathf.Clamp(combo / 1.5f, 1f, 20f)));
+            totalCoins += (int)(100f * Mathf.Clamp(combo / 1.5f, 1f, 20f));
 
             currentTrafficCarNameRight = null;
 
@@ -565,26 +565,25 @@ public class TCS_PlayerHandler : MonoBehaviour {
         }
 
         if (TCS_GameplayHandler.Instance && TCS_GameplayHandler.Instance._gameType == TCS_GameplayHandler.GameType.arenaMode && col.transform.CompareTag("AiCar") ) {
-            var col1 = col.transform.GetComponent<RCC_AICarController>();
+            var aiCar = col.transform.GetComponent<RCC_AICarController>();
             // Health drops by the impact speed truncated to an int. Double damage subtracts it
             // again, so a 12.7 impact costs 12, or 24.
-            col1.CarHealth -= (int)col.relativeVelocity.magnitude;
+            aiCar.CarHealth -= (int)col.relativeVelocity.magnitude;
             if (Power_DoubleDamage)
             {
-                col1.CarHealth -= (int)col.relativeVelocity.magnitude;
+                aiCar.CarHealth -= (int)col.relativeVelocity.magnitude;
             }
-            if (col1.CarHealth <=0 )
+            if (aiCar.CarHealth <=0 )
             {
-                col1.KillCar();
+                aiCar.KillCar();
                 
-                // Cars left
-                int cl = TCS_ArenaHandler.Instance.Levels[TCS_GameplayHandler.Instance.CurrentLevel].AiCars.Length - TCS_ArenaHandler.Instance.diedAICars;
+                int carsLeft = TCS_ArenaHandler.Instance.Levels[TCS_GameplayHandler.Instance.CurrentLevel].AiCars.Length - TCS_ArenaHandler.Instance.diedAICars;
 
                 HitText hitText = FindObjectOfType<HitText>();
-                // No message is shown when cl - 1 is zero or less.
-                if (cl - 1 > 0) 
+                // No message is shown when carsLeft - 1 is zero or less.
+                if (carsLeft - 1 > 0) 
                 {
-                    hitText.ShowText("Cars left: " + (cl - 1));
+                    hitText.ShowText("Cars left: " + (carsLeft - 1));
                 }
             }
 
@@ -611,7 +610,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
         // lost, because Update stops paying once the game is over.
         if (TCS_GameplayHandler.Instance && TCS_GameplayHandler.Instance._gameType == TCS_GameplayHandler.GameType.highwayMode && col.gameObject.layer == LayerMask.NameToLayer("TrafficCar")) {
 
-            totalCoins += Mathf.CeilToInt(overSpeedCoins);
+            totalCoins += overSpeedCoins;
             overSpeedCoins = 0;
             overSpeedCoinsFloat = 0f;
 
@@ -642,7 +641,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
 
         if (Physics.Raycast(FrontLeft.transform.position, -Vector3.up, out hit, 10f)) {
 
-            transform.position = new Vector3(transform.position.x, (hit.point.y + carToWheelDistance + (FrontLeft.radius / 1f)) + (FrontLeft.suspensionDistance / 2), transform.position.z);
+            transform.position = new Vector3(transform.position.x, hit.point.y + carToWheelDistance + FrontLeft.radius + FrontLeft.suspensionDistance / 2, transform.position.z);
 
         }
 

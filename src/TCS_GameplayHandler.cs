@@ -95,7 +95,7 @@ public class TCS_GameplayHandler : MonoBehaviour
         StartGame();
 
         Coin[] coins = FindObjectsOfType<Coin>();
-        CoinList = coins.ToList<Coin>();
+        CoinList = coins.ToList();
         CoinsTotal = CoinList.Count;
         SetCoinText();
     }
@@ -120,7 +120,7 @@ public class TCS_GameplayHandler : MonoBehaviour
         }
         else
         {
-            coinsCollected = string.Empty + CoinsCollected;
+            coinsCollected = CoinsCollected.ToString();
         }
         if (CoinsTotal < 10)
         {
@@ -128,7 +128,7 @@ public class TCS_GameplayHandler : MonoBehaviour
         }
         else
         {
-            totalCoin = string.Empty + CoinsTotal;
+            totalCoin = CoinsTotal.ToString();
         }
 
         CoinsLeftTxt.text = CoinsCollected + "/" + CoinsTotal;
@@ -179,9 +179,7 @@ public class TCS_GameplayHandler : MonoBehaviour
         {
             case GameType.freeRoamMode:
                 vehicleCamera.SetPlayerCar(player.gameObject);
-                int Totalfreeroampl = PlayerPrefs.GetInt("FreeRoamPlays");
-                Totalfreeroampl++;
-                PlayerPrefs.SetInt("FreeRoamPlays", Totalfreeroampl);
+                PlayerPrefs.SetInt("FreeRoamPlays", PlayerPrefs.GetInt("FreeRoamPlays") + 1);
                 gameStarted = true;
                 break;
 
@@ -197,26 +195,20 @@ public class TCS_GameplayHandler : MonoBehaviour
                 vehicleCamera.distance = 6.5f;
                 vehicleCamera.height = 7.5f;
                 vehicleCamera.reverseCam = false;
-                int TotalHighwayplays= PlayerPrefs.GetInt("TotalHighwayPlays");
-                TotalHighwayplays++;
-                PlayerPrefs.SetInt("TotalHighwayPlays", TotalHighwayplays);
+                PlayerPrefs.SetInt("TotalHighwayPlays", PlayerPrefs.GetInt("TotalHighwayPlays") + 1);
                 gameStarted = true;
                 break;
 
             case GameType.arenaMode:
                 TCS_ArenaHandler arenaHandler = FindObjectOfType<TCS_ArenaHandler>();
                 arenaHandler.playerVehicle = player.gameObject;
-                int Totalarenaplays = PlayerPrefs.GetInt("TotalArenaPlays");
-                Totalarenaplays++;
-                PlayerPrefs.SetInt("TotalArenaPlays", Totalarenaplays);
+                PlayerPrefs.SetInt("TotalArenaPlays", PlayerPrefs.GetInt("TotalArenaPlays") + 1);
                 gameStarted = true;
                 break;
         }
 
         // Every spawn is counted here, in addition to the counter for its own mode above.
-        int TotalPlays = PlayerPrefs.GetInt("TotalPlays");
-        TotalPlays++;
-        PlayerPrefs.SetInt("TotalPlays",TotalPlays);
+        PlayerPrefs.SetInt("TotalPlays", PlayerPrefs.GetInt("TotalPlays") + 1);
     }
 	public void GameOver(GameOverState state)
 	{
@@ -228,20 +220,20 @@ public class TCS_GameplayHandler : MonoBehaviour
     IEnumerator DelayedGameOver(GameOverState state)
     {
         OnPlayerDied();
-        ScreenFader Sf=FindObjectOfType<ScreenFader>();
+        ScreenFader screenFader = FindObjectOfType<ScreenFader>();
 
         // The ad is shown only after the fade-in completes. It gets two frames before the fade-out
         // begins.
-        Sf.StartFadeIn();
-        while(!Sf.FadingInDone)
+        screenFader.StartFadeIn();
+        while(!screenFader.FadingInDone)
         {
               yield return null;
         }
-       Sf.ShowAdvertisement();
+       screenFader.ShowAdvertisement();
         yield return null;
         yield return null;
 
-        Sf.StartFadeOut();
+        screenFader.StartFadeOut();
         // ratenow counts game-over screens. The counts go 1, 2, 3; the third shows the rating
         // prompt and resets to 0.
         PlayerPrefs.SetInt("ratenow", PlayerPrefs.GetInt("ratenow") + 1);

@@ -41,7 +41,7 @@ public class TCS_ArenaHandler : MonoBehaviour
     {
         foreach (GameObject aiCar in Levels[TCS_GameplayHandler.Instance.CurrentLevel].AiCars)
         {
-            allAiCars.Add((GameObject)Instantiate(aiCar, aiCar.transform.position, aiCar.transform.rotation));
+            allAiCars.Add(Instantiate(aiCar, aiCar.transform.position, aiCar.transform.rotation));
         }
     }
 

@@ -161,7 +161,7 @@ public class TCS_GameplayHandler : MonoBehaviour
 
     void SpawnPlayer(int carIndex)
     {
-        GameObject player = (GameObject)Instantiate(TCS_PlayerVehicles.Instance.vehicles[carIndex].vehicle.gameObject, spawnPoint.position, spawnPoint.rotation);
+        GameObject player = Instantiate(TCS_PlayerVehicles.Instance.vehicles[carIndex].vehicle.gameObject, spawnPoint.position, spawnPoint.rotation);
         player.SendMessage("EnableController", SendMessageOptions.DontRequireReceiver);
 
         if (_dayType == DayType.night)

@@ -36,9 +36,9 @@ namespace UnityEngine
         /// Copies the object with its children and components; fields that point into the original
         /// point into the copy. The copy is active and wakes at once.
         /// </summary>
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = original as GameObject ?? (original as Component).gameObject;
             var copies = new Dictionary<Object, Object>();
             int first = Host.objects.Count;
             Copy(source, copies);
@@ -58,7 +58,7 @@ namespace UnityEngine
             root.transform.rotation = rotation;
             if (!Host.loading)
                 Host.WakeAll(Host.objects.Skip(first).ToList());
-            return copies[original];
+            return (T)copies[original];
         }
 
         static void Copy(GameObject source, Dictionary<Object, Object> copies)

@@ -9,7 +9,7 @@ public class PowerUps : MonoBehaviour {
 	/// <summary>
 	/// Starting at 7, the first pickup appears after about 3 seconds.
 	/// </summary>
-	float tim = 7f;
+	float timer = 7f;
 
 	// Use this for initialization
 	void Start () {
@@ -18,9 +18,9 @@ public class PowerUps : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		tim += Time.deltaTime;
-		if (tim > 10.0f) {
-			tim = 0f;
+		timer += Time.deltaTime;
+		if (timer > 10.0f) {
+			timer = 0f;
 			PU[Random.Range(0, PU.Length)].gameObject.SetActive(true);
 		}
 	}

@@ -12,11 +12,11 @@ using Xunit;
 /// <summary>
 /// Each test loads one of the example's scenes and plays as the host and the player would.
 /// </summary>
-public class JobTests
+public class GameplayTests
 {
     readonly StringWriter log = new StringWriter();
 
-    public JobTests()
+    public GameplayTests()
     {
         PlayerPrefs.DeleteAll();
         Console.SetOut(log);

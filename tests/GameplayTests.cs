@@ -18,9 +18,11 @@ public class GameplayTests
 
     public GameplayTests()
     {
+        Scenes.Register();
+        // The last test's scene is unloaded first, so its player banks its coins before the reset.
+        SceneManager.LoadScene(Scenes.MainMenu);
         PlayerPrefs.DeleteAll();
         Console.SetOut(log);
-        Scenes.Register();
     }
 
     static TCS_MenuHandlerGameplay Hud => TCS_MenuHandlerGameplay.Instance;

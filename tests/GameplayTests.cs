@@ -101,6 +101,7 @@ public class GameplayTests
         Assert.True(Hud.tiltInfo.activeSelf);
         Assert.Null(GameObject.Find("platform02"));
     }
+
     static PowerUp PowerUp(string tag)
     {
         PowerUp powerUp = GameObject.FindObjectOfType<PowerUps>().PU.Single(pu => pu.CompareTag(tag));
@@ -153,6 +154,7 @@ public class GameplayTests
         Assert.False(car.engineRunning || car.canControl);
         Assert.Equal(1, PlayerPrefs.GetInt("ratenow")); // one game over
     }
+
     [Fact]
     public void CollectCoinsOnceTheGameHasStarted()
     {
